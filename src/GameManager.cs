@@ -147,6 +147,8 @@ public class GameManager : MonoBehaviour
             endGameStarted = true;
             endGameCoroutineDisplay = EndGameDisplay(10);
             StartCoroutine(endGameCoroutineDisplay);
+            endGameCoroutineCountdown = EndGameCountdown();
+            StartCoroutine(endGameCoroutineCountdown);
 
             GameAnalytics.NewProgressionEvent(GAProgressionStatus.Fail, "Game", "Normal", "level" + PlayerPrefs.GetInt("currentLevel").ToString());
         }
@@ -318,6 +320,7 @@ public class GameManager : MonoBehaviour
         // Cleared so a later hit in the same run starts a fresh countdown.
         endGameStarted = false;
         StopCoroutine(endGameCoroutineDisplay);
+        StopCoroutine(endGameCoroutineCountdown);
 
         endGameCountdownText.gameObject.SetActive(false);
         secondChance.gameObject.SetActive(false);
