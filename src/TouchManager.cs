@@ -78,6 +78,7 @@ public class TouchManager : MonoBehaviour
 		if (shield.transform.position.x > 4.0f) {
 			shield.GetComponent<Rigidbody>().position = new Vector3(4.0f, pos.y, pos.z);
 		}
+		pos = shield.GetComponent<Rigidbody>().position;
 		if (shield.transform.position.z < hero.transform.position.z - 2.0f) {
 			shield.GetComponent<Rigidbody>().position = new Vector3(pos.x, pos.y, hero.transform.position.z - 2.0f);
 		}
