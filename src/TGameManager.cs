@@ -475,6 +475,7 @@ public class TGameManager : MonoBehaviour
         endGameStarted = true;
         endGameCoroutineDisplay = EndGameDisplay(10);
         StartCoroutine(endGameCoroutineDisplay);
+        StartCoroutine("EndGameCountdown");
 
         lb_levelCompleted.text = "level " + PlayerPrefs.GetInt("currentLevel").ToString() + "\n " + ((int)progress_percentage).ToString() + "% completed";
         lb_levelCompleted.gameObject.SetActive(true);
@@ -731,6 +732,7 @@ public class TGameManager : MonoBehaviour
         endGameCountdownPause = 0;
         endGameStarted = false;
         StopCoroutine(endGameCoroutineDisplay);
+        StopCoroutine("EndGameCountdown");
 
 
         endGameCountdownText.gameObject.SetActive(false);

@@ -26,6 +26,7 @@ public abstract class GameTest : IDisposable
         foreach (var field in new[] { typeof(PurchaseManager), typeof(TPurchaseManager) }
                      .SelectMany(t => t.GetFields(BindingFlags.NonPublic | BindingFlags.Static)).Where(f => f.Name.StartsWith("m_Store")))
             field.SetValue(null, null);
+        typeof(Facebook.Unity.FB).GetProperty("IsInitialized").SetValue(null, false);
         Store.approves = false;
         GameCenterPlatform.boards.Clear();
         iOSHapticFeedback.Instance.IsEnabled = true;
