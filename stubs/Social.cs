@@ -46,6 +46,7 @@ namespace UnityEngine.SocialPlatforms.GameCenter
 
         internal static void ShowLeaderboardUI()
         {
+            Console.WriteLine("Game Center leaderboards:");
             foreach (var board in boards)
                 Console.WriteLine("Leaderboard " + board.Key + ": " + board.Value);
         }
