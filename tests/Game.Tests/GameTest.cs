@@ -58,5 +58,23 @@ public abstract class GameTest : IDisposable
     protected static T Find<T>(string name) where T : Component => Find(name).GetComponent<T>();
     protected static bool Shown(string name) => Find(name).activeInHierarchy;
 
+    /// <summary>
+    /// Remove ads: the store declines unpaid and nothing changes; then, with the store set to
+    /// approve, noads 1 is stored, the button hides and the banner goes.
+    /// </summary>
+    protected void BuyNoAds(string storeSpecificId, string bannerId)
+    {
+        string printed = Play("click removeAds");
+        Assert.Contains("TC-InApp-OnPurchaseFailed: FAIL. Product: '" + storeSpecificId + "', Reason: PaymentDeclined", printed);
+        Assert.DoesNotContain("hidden", printed);
+        Assert.True(Shown("removeAds"));
+        Assert.Equal(0, PlayerPrefs.GetInt("noads"));
+
+        Store.approves = true;
+        Assert.Contains("Banner ad " + bannerId + " hidden", Play("click removeAds"));
+        Assert.Equal(1, PlayerPrefs.GetInt("noads"));
+        Assert.False(Shown("removeAds"));
+    }
+
     public void Dispose() => Console.SetOut(console);
 }

@@ -1,7 +1,6 @@
 using System.Linq;
 using UnityEngine;
 using UnityEngine.AI;
-using UnityEngine.Purchasing;
 using UnityEngine.SocialPlatforms.GameCenter;
 using UnityEngine.UI;
 using Xunit;
@@ -270,15 +269,6 @@ public class RunnerTests : GameTest
     public void RemoveAdsIsDeclinedUnpaidAndRemovesTheBannerOncePaid()
     {
         Load(0);
-        string printed = Play("click removeAds");
-        Assert.Contains("TC-InApp-OnPurchaseFailed: FAIL. Product: 'dontHitMe_NoAds', Reason: PaymentDeclined", printed);
-        Assert.DoesNotContain("hidden", printed);
-        Assert.True(Shown("removeAds"));
-        Assert.Equal(0, PlayerPrefs.GetInt("noads"));
-
-        Store.approves = true;
-        Assert.Contains("Banner ad YOUR_ADMOB_ANDROID_BANNER_ID hidden", Play("click removeAds"));
-        Assert.Equal(1, PlayerPrefs.GetInt("noads"));
-        Assert.False(Shown("removeAds"));
+        BuyNoAds("dontHitMe_NoAds", "YOUR_ADMOB_ANDROID_BANNER_ID");
     }
 }

@@ -3,7 +3,6 @@ using System.IO;
 using System.Linq;
 using TMPro;
 using UnityEngine;
-using UnityEngine.Purchasing;
 using UnityEngine.SocialPlatforms.GameCenter;
 using UnityEngine.UI;
 using Xunit;
@@ -308,18 +307,9 @@ public class TowerTests : GameTest
     {
         PlayerPrefs.SetInt("currentLevel", 4);
         Load(1);
-        string printed = Play("click removeAds");
-        Assert.Contains("TC-InApp-OnPurchaseFailed: FAIL. Product: 'towerbash_noads', Reason: PaymentDeclined", printed);
-        Assert.DoesNotContain("hidden", printed);
-        Assert.True(Shown("removeAds"));
-        Assert.Equal(0, PlayerPrefs.GetInt("noads"));
+        BuyNoAds("towerbash_noads", "YOUR_ADMOB_ANDROID_BANNER_UNIT_ID");
 
-        Store.approves = true;
-        Assert.Contains("Banner ad YOUR_ADMOB_ANDROID_BANNER_UNIT_ID hidden", Play("click removeAds"));
-        Assert.Equal(1, PlayerPrefs.GetInt("noads"));
-        Assert.False(Shown("removeAds"));
-
-        printed = Play("click startGame", "touch Sword BaseBottom", "wait 0.02", "click tapToContinue", "wait 0.04");
+        string printed = Play("click startGame", "touch Sword BaseBottom", "wait 0.02", "click tapToContinue", "wait 0.04");
         Assert.Equal(5, PlayerPrefs.GetInt("currentLevel"));
         Assert.DoesNotContain("TC-HandleFullAd", printed);
         Assert.DoesNotContain("Banner ad", printed);
