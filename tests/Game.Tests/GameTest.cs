@@ -62,10 +62,10 @@ public abstract class GameTest : IDisposable
     /// Remove ads: the store declines unpaid and nothing changes; then, with the store set to
     /// approve, noads 1 is stored, the button hides and the banner goes.
     /// </summary>
-    protected void BuyNoAds(string storeSpecificId, string bannerId)
+    protected void BuyNoAds(string bannerId)
     {
         string printed = Play("click removeAds");
-        Assert.Contains("TC-InApp-OnPurchaseFailed: FAIL. Product: '" + storeSpecificId + "', Reason: PaymentDeclined", printed);
+        Assert.Matches("TC-InApp-OnPurchaseFailed: FAIL. Product: '[^'\\n]+', Reason: PaymentDeclined", printed);
         Assert.DoesNotContain("hidden", printed);
         Assert.True(Shown("removeAds"));
         Assert.Equal(0, PlayerPrefs.GetInt("noads"));

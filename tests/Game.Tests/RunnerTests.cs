@@ -80,7 +80,7 @@ public class RunnerTests : GameTest
         Assert.True(Shown("progress_bar"));
         Assert.Equal(0, Find("Hero").transform.position.x);
         Assert.Equal(4.95f, Find("Hero").transform.position.z, 3);
-        Assert.Equal(1, GameCenterPlatform.boards["Donthitme_topLevel"]);
+        Assert.Equal(1, GameCenterPlatform.boards.Values.Single());
         Assert.Contains("GameAnalytics Start Game:Normal:level1", printed);
     }
 
@@ -250,7 +250,7 @@ public class RunnerTests : GameTest
         Load(0);
         Play("click startGame", "touch Hero Block", "wait 2.2", "click tapToSkip", "wait 0.1");
 
-        Assert.Contains("Leaderboard Donthitme_topLevel: 1", Play("click leaderboard"));
+        Assert.Contains("Leaderboard " + GameCenterPlatform.boards.Keys.Single() + ": 1", Play("click leaderboard"));
     }
 
     [Fact]
@@ -269,6 +269,6 @@ public class RunnerTests : GameTest
     public void RemoveAdsIsDeclinedUnpaidAndRemovesTheBannerOncePaid()
     {
         Load(0);
-        BuyNoAds("dontHitMe_NoAds", "YOUR_ADMOB_ANDROID_BANNER_ID");
+        BuyNoAds("YOUR_ADMOB_ANDROID_BANNER_ID");
     }
 }

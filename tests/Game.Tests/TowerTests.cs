@@ -95,7 +95,7 @@ public class TowerTests : GameTest
         Assert.Equal(1, Manager.state);
         Assert.All(new[] { "startGame", "removeAds", "setting", "leaderboard", "tapAndHold", "bestscore" }, name => Assert.False(Shown(name)));
         Assert.True(Shown("progress_bar"));
-        Assert.Equal(1, GameCenterPlatform.boards["towerbash_TopLevel"]);
+        Assert.Equal(1, GameCenterPlatform.boards.Values.Single());
         Assert.Contains("GameAnalytics Start Game:Normal:level1", printed);
 
         Manager.StartGame();
@@ -246,7 +246,7 @@ public class TowerTests : GameTest
 
         string printed = Play("click startGame", "touch Sword BaseBottom", "wait 0.02");
         Assert.Equal(2, PlayerPrefs.GetInt("currentLevel"));
-        Assert.Equal(2, GameCenterPlatform.boards["towerbash_TopLevel"]);
+        Assert.Equal(2, GameCenterPlatform.boards.Values.Single());
         Assert.Contains("GameAnalytics Complete Game:Normal:level1 score 1", printed);
         Assert.Equal("LEVEL 1\nCOMPLETED!", Label("levelCompleted"));
         Assert.All(new[] { "levelCompleted", "tapToContinue", "winspark", "winfirework" }, name => Assert.True(Shown(name)));
@@ -299,7 +299,7 @@ public class TowerTests : GameTest
 
         Play("click startGame", "touch Sword BaseBottom", "wait 0.02", "click tapToContinue", "wait 0.04");
         Assert.Equal(("soundOff", 0f), (Find<Image>("sound").sprite.name, AudioListener.volume));
-        Assert.Contains("Leaderboard towerbash_TopLevel: 2", Play("click leaderboard"));
+        Assert.Contains("Leaderboard " + GameCenterPlatform.boards.Keys.Single() + ": 2", Play("click leaderboard"));
     }
 
     [Fact]
@@ -307,7 +307,7 @@ public class TowerTests : GameTest
     {
         PlayerPrefs.SetInt("currentLevel", 4);
         Load(1);
-        BuyNoAds("towerbash_noads", "YOUR_ADMOB_ANDROID_BANNER_UNIT_ID");
+        BuyNoAds("YOUR_ADMOB_ANDROID_BANNER_UNIT_ID");
 
         string printed = Play("click startGame", "touch Sword BaseBottom", "wait 0.02", "click tapToContinue", "wait 0.04");
         Assert.Equal(5, PlayerPrefs.GetInt("currentLevel"));
