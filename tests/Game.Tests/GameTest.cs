@@ -65,7 +65,7 @@ public abstract class GameTest : IDisposable
     protected void BuyNoAds(string bannerId)
     {
         string printed = Play("click removeAds");
-        Assert.Matches("TC-InApp-OnPurchaseFailed: FAIL. Product: '[^'\\n]+', Reason: PaymentDeclined", printed);
+        Assert.Matches("TC-InApp-OnPurchaseFailed: FAIL\\. Product: '[^'\\n]+', Reason: PaymentDeclined", printed);
         Assert.DoesNotContain("hidden", printed);
         Assert.True(Shown("removeAds"));
         Assert.Equal(0, PlayerPrefs.GetInt("noads"));
