@@ -467,10 +467,12 @@ public class GameManager : MonoBehaviour
         if (PlayerPrefs.GetInt("vibe") >= 0)
         {
             vibrate.GetComponent<Image>().sprite = vibrateOn;
+            iOSHapticFeedback.Instance.IsEnabled = true;
         }
         else
         {
             vibrate.GetComponent<Image>().sprite = vibrateOff;
+            iOSHapticFeedback.Instance.IsEnabled = false;
         }
 
 

@@ -391,6 +391,7 @@ public class TGameManager : MonoBehaviour
 
         // Vibrate
         vibrate.GetComponent<Image>().sprite = (PlayerPrefs.GetInt("vibe") >= 0 ? vibrateOn : vibrateOff);
+        iOSHapticFeedback.Instance.IsEnabled = (PlayerPrefs.GetInt("vibe") >= 0);
         
         // Sound
         sound.GetComponent<Image>().sprite = (PlayerPrefs.GetInt("sound") >= 0 ? soundOn : soundOff);

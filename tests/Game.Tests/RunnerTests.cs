@@ -233,14 +233,17 @@ public class RunnerTests : GameTest
     }
 
     [Fact]
-    public void VibrateTurnsHapticFeedbackOffAndOn()
+    public void VibrateTurnsHapticFeedbackOffAndOnAndStaysOffAfterARestart()
     {
         Load(0);
         Play("click setting");
         Assert.DoesNotContain("Haptic", Play("click vibrate", "click setting"));
         Assert.Equal((-1, "vibrateOff"), (PlayerPrefs.GetInt("vibe"), Find<Image>("vibrate").sprite.name));
 
-        Assert.Contains("Haptic SelectionChange", Play("click setting", "click vibrate"));
+        iOSHapticFeedback.Instance.IsEnabled = true; // a restart starts the plug-in afresh
+        Load(0);
+        Assert.DoesNotContain("Haptic", Play("click setting"));
+        Assert.Contains("Haptic SelectionChange", Play("click vibrate"));
         Assert.Equal((1, "vibrateOn"), (PlayerPrefs.GetInt("vibe"), Find<Image>("vibrate").sprite.name));
     }
 

@@ -300,6 +300,10 @@ public class TowerTests : GameTest
         Play("click startGame", "touch Sword BaseBottom", "wait 0.02", "click tapToContinue", "wait 0.04");
         Assert.Equal(("soundOff", 0f), (Find<Image>("sound").sprite.name, AudioListener.volume));
         Assert.Contains("Leaderboard " + GameCenterPlatform.boards.Keys.Single() + ": 2", Play("click leaderboard"));
+
+        iOSHapticFeedback.Instance.IsEnabled = true; // a restart starts the plug-in afresh
+        Load(1);
+        Assert.DoesNotContain("Haptic", Play("click setting"));
     }
 
     [Fact]
