@@ -28,8 +28,13 @@ public class AdmobManager : MonoBehaviour
     // Use this for initialization
     void Start()
     {
+        #if UNITY_ANDROID
+        string appId = appIdAdr;
+        #elif UNITY_IPHONE
+            string appId = appIdIos;
+        #endif
 
-        MobileAds.Initialize(appIdAdr);
+        MobileAds.Initialize(appId);
 
         if (PlayerPrefs.GetInt("noads") >= 0)
         {
