@@ -83,6 +83,7 @@ public class AdmobManager : MonoBehaviour
     public void HandleRewardBasedVideoLoaded(object sender, EventArgs args)
     {
         MonoBehaviour.print("TC-HandleRewardBasedVideoLoaded event received");
+        adReloadRetryCount = 0;
         giveRewardOnClose = false;
     }
 
@@ -172,6 +173,7 @@ public class AdmobManager : MonoBehaviour
         }
         else
         {
+            interstitial.Destroy();
             RequestInterstitial();
         }
 
@@ -181,6 +183,7 @@ public class AdmobManager : MonoBehaviour
     public void HandleOnFullAdLoaded(object sender, EventArgs args)
     {
         MonoBehaviour.print("TC-HandleFullAdLoaded event received");
+        adReloadRetryCount = 0;
 
     }
      
@@ -192,6 +195,7 @@ public class AdmobManager : MonoBehaviour
         adReloadRetryCount += 1;
         if (adReloadRetryCount < 20)
         {
+            interstitial.Destroy();
             RequestInterstitial();
         }
     }
@@ -207,6 +211,7 @@ public class AdmobManager : MonoBehaviour
     {
         MonoBehaviour.print("TC-HandleFullAdClosed event received");
 
+        interstitial.Destroy();
         RequestInterstitial();
     }
 
@@ -253,6 +258,7 @@ public class AdmobManager : MonoBehaviour
     public void HandleOnBannerAdLoaded(object sender, EventArgs args)
     {
         MonoBehaviour.print("TC-HandleBannerAdLoaded event received");
+        adReloadRetryCount = 0;
 
     }
 
@@ -263,6 +269,7 @@ public class AdmobManager : MonoBehaviour
         adReloadRetryCount += 1;
         if (adReloadRetryCount < 20)
         {
+            bannerView.Destroy();
             RequestBanner();
         }
     }

@@ -80,6 +80,7 @@ public class TAdmobManager : MonoBehaviour
     public void HandleRewardBasedVideoLoaded(object sender, EventArgs args)
     {
         Debug.Log("TC-HandleRewardBasedVideoLoaded event received");
+        adReloadRetryCount = 0;
         giveRewardOnClose = false;
     }
 
@@ -174,6 +175,7 @@ public class TAdmobManager : MonoBehaviour
         if (interstitial.IsLoaded()) {
             interstitial.Show();
         } else {
+            interstitial.Destroy();
             RequestInterstitial();
         }
     }
@@ -181,6 +183,7 @@ public class TAdmobManager : MonoBehaviour
     public void HandleOnFullAdLoaded(object sender, EventArgs args)
     {
         Debug.Log("TC-HandleFullAdLoaded event received");
+        adReloadRetryCount = 0;
     }
 
     public void HandleOnFullAdFailedToLoad(object sender, AdFailedToLoadEventArgs args)
@@ -190,6 +193,7 @@ public class TAdmobManager : MonoBehaviour
         adReloadRetryCount++;
         if (adReloadRetryCount < 20)
         {
+            interstitial.Destroy();
             RequestInterstitial();
         }
     }
@@ -202,6 +206,7 @@ public class TAdmobManager : MonoBehaviour
     public void HandleOnFullAdClosed(object sender, EventArgs args)
     {
         Debug.Log("TC-HandleFullAdClosed event received");
+        interstitial.Destroy();
         RequestInterstitial();
     }
 
@@ -255,6 +260,7 @@ public class TAdmobManager : MonoBehaviour
     public void HandleOnBannerAdLoaded(object sender, EventArgs args)
     {
         Debug.Log("TC-HandleBannerAdLoaded event received");
+        adReloadRetryCount = 0;
     }
 
     public void HandleOnBannerAdFailedToLoad(object sender, AdFailedToLoadEventArgs args)
@@ -263,6 +269,7 @@ public class TAdmobManager : MonoBehaviour
         adReloadRetryCount++;
         if (adReloadRetryCount < 20)
         {
+            bannerView.Destroy();
             RequestBanner();
         }
     }

@@ -75,6 +75,8 @@ namespace GoogleMobileAds.Api
             OnAdOpening?.Invoke(this, EventArgs.Empty);
             OnAdClosed?.Invoke(this, EventArgs.Empty);
         }
+
+        public void Destroy() => loaded = false;
     }
 
     public class RewardBasedVideoAd
