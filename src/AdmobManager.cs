@@ -139,6 +139,11 @@ public class AdmobManager : MonoBehaviour
 
     private void RequestInterstitial()
     {
+        if (interstitial != null)
+        {
+            interstitial.Destroy();
+        }
+
         #if UNITY_ANDROID
         string adUnitId = fullIdAdr;
         #elif UNITY_IPHONE
@@ -173,7 +178,6 @@ public class AdmobManager : MonoBehaviour
         }
         else
         {
-            interstitial.Destroy();
             RequestInterstitial();
         }
 
@@ -195,7 +199,6 @@ public class AdmobManager : MonoBehaviour
         adReloadRetryCount += 1;
         if (adReloadRetryCount < 20)
         {
-            interstitial.Destroy();
             RequestInterstitial();
         }
     }
@@ -211,7 +214,6 @@ public class AdmobManager : MonoBehaviour
     {
         MonoBehaviour.print("TC-HandleFullAdClosed event received");
 
-        interstitial.Destroy();
         RequestInterstitial();
     }
 

@@ -141,6 +141,11 @@ public class TAdmobManager : MonoBehaviour
     //
     private void RequestInterstitial()
     {
+        if (this.interstitial != null)
+        {
+            this.interstitial.Destroy();
+        }
+
         if (PlayerPrefs.GetInt("noads") == 1)
         {
             return;
@@ -175,7 +180,6 @@ public class TAdmobManager : MonoBehaviour
         if (interstitial.IsLoaded()) {
             interstitial.Show();
         } else {
-            interstitial.Destroy();
             RequestInterstitial();
         }
     }
@@ -193,7 +197,6 @@ public class TAdmobManager : MonoBehaviour
         adReloadRetryCount++;
         if (adReloadRetryCount < 20)
         {
-            interstitial.Destroy();
             RequestInterstitial();
         }
     }
@@ -206,7 +209,6 @@ public class TAdmobManager : MonoBehaviour
     public void HandleOnFullAdClosed(object sender, EventArgs args)
     {
         Debug.Log("TC-HandleFullAdClosed event received");
-        interstitial.Destroy();
         RequestInterstitial();
     }
 
