@@ -34,7 +34,7 @@ public class LevelManager : MonoBehaviour
             GameObject go = new GameObject();
             go.transform.position = new Vector3 (transform.position.x, transform.position.y, transform.position.z + (i * 17));
             
-            GameObject g = Instantiate( Resources.Load("EnemyPrefabs/Sections/Group" + section), go.transform) as GameObject;
+            Instantiate( Resources.Load("EnemyPrefabs/Sections/Group" + section), go.transform);
 
         }
 

@@ -124,9 +124,7 @@ public class TAdmobManager : MonoBehaviour
 
     public void HandleRewardBasedVideoRewarded(object sender, Reward args)
     {
-        string type = args.Type;
-        double amount = args.Amount;
-        Debug.Log("TC-HandleRewardBasedVideoRewarded event received for " + amount.ToString() + " " + type);
+        Debug.Log("TC-HandleRewardBasedVideoRewarded event received for " + args.Amount.ToString() + " " + args.Type);
         giveRewardOnClose = true;
         
     }

@@ -143,8 +143,7 @@ public class TGameManager : MonoBehaviour
         //Adding stack object to obj_platform stack by stack
         for (int i = 0; i < stack_count; i++)
         {
-            GameObject ObjStackTemp = new GameObject();
-            ObjStackTemp = (GameObject)Instantiate(
+            GameObject ObjStackTemp = (GameObject)Instantiate(
                 Resources.Load("TowerPrefabs/Stackss" + colorIDBonusPerLevel.ToString()),
                 new Vector3(0, 1 + i, 0),
                 default(Quaternion),

@@ -28,7 +28,6 @@ public class TouchManager : MonoBehaviour
 
 		Physics.IgnoreLayerCollision(11, 12);
 		Physics.IgnoreLayerCollision(13, 12); // 히어로
-		int gameState = GameManager.state;
 	}
 	void FixedUpdate()
 	{
