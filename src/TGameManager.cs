@@ -181,7 +181,7 @@ public class TGameManager : MonoBehaviour
 
                 if (!has_green)
                 {
-                    has_bad_piece[(int)UnityEngine.Random.Range(0f, pieceCount*1f)] = 0;
+                    has_bad_piece[(int)UnityEngine.Random.Range(0f, pieceCount)] = 0;
                 }
 
             }
@@ -281,7 +281,7 @@ public class TGameManager : MonoBehaviour
                 obj_swordflame2.gameObject.SetActive(false);
             }
         }
-        powerup_bar.GetComponent<ProgressBarCircle>().BarValue = 100f - powerup_counter;
+        powerup_bar.BarValue = 100f - powerup_counter;
     }
     public void SetStackCount()
     {
