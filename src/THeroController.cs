@@ -27,17 +27,17 @@ public class THeroController : MonoBehaviour
     }
 
     void OnCollisionEnter(Collision collision) {
-        GameObject collididingObject = collision.gameObject;
-        if(collididingObject.name == "BaseBottom") {
+        GameObject collidingObject = collision.gameObject;
+        if(collidingObject.name == "BaseBottom") {
             Debug.Log("Reached Bottome. WIN!!!");
             if(this.gameManager.state == 1) {
                 gameManager.WinGame();
             }
             GetComponent<Rigidbody>().velocity = new Vector3(0, gameManager.p_bounce_velocity, 0);
         } else if(gameManager.touching == true) {
-            GameObject boom = collision.gameObject.transform.parent.gameObject;
+            GameObject stack = collision.gameObject.transform.parent.gameObject;
             
-            if(collididingObject.GetComponent<TPieceController>().type == 1 && !gameManager.boost_mode) {
+            if(collidingObject.GetComponent<TPieceController>().type == 1 && !gameManager.boost_mode) {
                 // BLACK Collision
                 this.black_counter = 1;
                 iOSHapticFeedback.Instance.Trigger(iOSHapticFeedback.iOSFeedbackType.ImpactHeavy);
@@ -57,8 +57,8 @@ public class THeroController : MonoBehaviour
                 this.black_counter = 0;
               
                 // Release parts of platform, they begin falling
-                for (int i = 0; i < boom.transform.childCount; ++i) {
-                    GameObject child = boom.transform.GetChild(i).gameObject;
+                for (int i = 0; i < stack.transform.childCount; ++i) {
+                    GameObject child = stack.transform.GetChild(i).gameObject;
                     child.GetComponent<MeshCollider>().enabled = false;
                     child.GetComponent<Rigidbody>().isKinematic = false;
                     
@@ -87,8 +87,8 @@ public class THeroController : MonoBehaviour
 
         // Check if hit black object multiple times -> Lose game
         if(this.black_counter > 0) {
-            GameObject collididingObject = collision.gameObject;
-            if(collididingObject.GetComponent<TPieceController>().type == 1) {
+            GameObject collidingObject = collision.gameObject;
+            if(collidingObject.GetComponent<TPieceController>().type == 1) {
                 this.black_counter += 1;
                 if(this.black_counter >= 5) {
                     gameManager.LoseWithSaveOption();
