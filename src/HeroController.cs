@@ -68,7 +68,7 @@ public class HeroController : MonoBehaviour
 
         // Only a running hero can be knocked out, so hits during the countdown or after the finish
         // change nothing.
-        if (GameManager.state != 1)
+        if (GameManager.state != (int)GameState.PLAY)
             return;
 
 
